@@ -6,7 +6,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Threading;
 using KactusServer;
-using KSlPruebBD;
 using Xunit;
 
 namespace KSlPruebBD.Tests
