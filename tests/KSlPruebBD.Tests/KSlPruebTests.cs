@@ -56,6 +56,9 @@ namespace KSlPruebBD.Tests
             Assert.Equal("Usuario o clave no validos", this.error);
             Assert.Equal(0, this.Login("clave"));
             Assert.Equal(new object[] { "admin" }, this.dataOut);
+            // A login that the server never answers is a failed login.
+            this.DropSessions();
+            Assert.Equal(1, this.Login("clave"));
         }
 
         [Fact]
@@ -69,6 +72,13 @@ namespace KSlPruebBD.Tests
             int records;
             object parameters = DBNull.Value;
             Assert.Equal(new byte[] { 1, 2 }, this.AppServer.AS_GetRecords("dspEmpleados", -1, out records, 0, null, ref parameters, ref ownerData));
+
+            // Mono reports the dropped session as a timeout, after which the server may have applied a delta:
+            // it is not sent again on the new session.
+            this.DropSessions();
+            COMException exception = Assert.Throws<COMException>(() => this.AppServer.AS_ApplyUpdates("dspNomina", new byte[] { 3 }, -1, out errors, ref ownerData));
+            Assert.StartsWith("System.TimeoutException", exception.Message);
+            Assert.Equal("", this.AppServer.AS_GetProviderNames());
         }
 
         [Fact]

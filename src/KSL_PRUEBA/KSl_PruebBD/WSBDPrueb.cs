@@ -58,15 +58,10 @@ namespace KSlPruebBD
                 }
                 return obj3;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj4 == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj4;
+                throw new COMException(exception3.GetType().FullName + Message);
             }
             catch (Exception exception2)
             {
@@ -289,13 +284,13 @@ namespace KSlPruebBD
             {
                 p_data_out = 0;
                 p_txtError = exception2.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException exception3)
             {
                 p_data_out = 0;
                 p_txtError = exception3.Message;
-                return 0;
+                return 1;
             }
             catch (Exception exception4)
             {
