@@ -15,8 +15,8 @@ namespace KSlPruebBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_address;
+        private string g_service;
 
         public KSlPrueb()
         {
@@ -24,7 +24,7 @@ namespace KSlPruebBD
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_address, this.g_service);
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new COMException(this.g_Txterror);
@@ -253,11 +253,11 @@ namespace KSlPruebBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string address, string service)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlPruebWCF>(valueA, valueB).Channel;
+            this.g_address = address;
+            this.g_service = service;
+            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlPruebWCF>(address, service).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -4,10 +4,10 @@ namespace KactusDiscovery
 {
     public class ServiceWrapper<T>
     {
-        // valueA: the application server's address as host:port; valueB: the service's name there.
-        public ServiceWrapper(string valueA, string valueB)
+        // address: the application server's address as host:port; service: the service's name there.
+        public ServiceWrapper(string address, string service)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + address + "/" + service);
             this.Channel = factory.CreateChannel();
         }
 
