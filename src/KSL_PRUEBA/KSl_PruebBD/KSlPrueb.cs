@@ -33,11 +33,10 @@ namespace KSlPruebBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object obj2;
             try
             {
 
-                obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (obj2 == null)
                 {
                     return DBNull.Value;
@@ -390,9 +389,8 @@ namespace KSlPruebBD
         {
             try
             {
-                object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] objArray;
-                this.com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out objArray);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objArray);
                 pDataOUT = objArray;
             }
             catch (FaultException exception)
@@ -417,9 +415,7 @@ namespace KSlPruebBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                int num = this.com.GenerarRMT(pDataIN2);
-                return num;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException exception)
             {
@@ -443,8 +439,7 @@ namespace KSlPruebBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                this.com.AsignaEmpresa(pDataIN2);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException exception)
             {
@@ -466,20 +461,11 @@ namespace KSlPruebBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] pDataIN2;
-            object[] pDataOUT2;
-            int num;
-            object[] pDataIN3;
-            object[] pDataOUT3;
-            int num2;
-            object[] pDataIN4;
-            object[] pDataOUT4;
-            int num3;
             try
             {
-                pDataIN2 = (object[])pDataIN;
-                num = this.com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
+                object[] objArray;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out objArray, out pStError);
+                pDataOUT = objArray;
                 return num;
             }
             catch (FaultException fException)
@@ -489,18 +475,18 @@ namespace KSlPruebBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                pDataIN3 = (object[])pDataIN;
-                num2 = this.com.EjecutarSQL(pDataIN3, out pDataOUT3, out pStError);
-                pDataOUT = pDataOUT3;
-                return num2;
+                object[] objArray;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out objArray, out pStError);
+                pDataOUT = objArray;
+                return num;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                pDataIN4 = (object[])pDataIN;
-                num3 = this.com.EjecutarSQL(pDataIN4, out pDataOUT4, out pStError);
-                pDataOUT = pDataOUT4;
-                return num3;
+                object[] objArray;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out objArray, out pStError);
+                pDataOUT = objArray;
+                return num;
             }
             catch (Exception exception)
             {
